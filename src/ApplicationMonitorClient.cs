@@ -110,7 +110,7 @@ namespace BRIDARIX.Logging.ApplicationMonitor
                 currentUser = Environment.UserName;
             }
 
-            var item = new MessageItem
+            return new MessageItem
             {
                 ApplicationMonitorId = ApplicationId,
                 ApplicationState = applicationState,
@@ -124,8 +124,6 @@ namespace BRIDARIX.Logging.ApplicationMonitor
                 ProcessName = processName,
                 ShortMessage = shortMessage,
             };
-
-            return item;
         }
     }
 }

@@ -16,7 +16,6 @@ var app = builder.Build();
 var applicationId = app.Configuration.GetValue<int>("ApplicationId");
 var authenticationKey = app.Configuration["AuthenticationKey"];
 var messages = new List<JsonNode>();
-DateTime? lastCheckIn = null;
 var plainNames = new JsonSerializerOptions();
 
 app.MapPost("/ApplicationServiceNoChecksum.asmx/CheckIn", (HttpRequest request) => Call(request, body =>
@@ -66,11 +65,7 @@ IResult PostMessage(JsonNode? body, bool checkIn)
 
 bool IsOwnKey(JsonNode? body) => body?["authenticationKey"]?.GetValue<string>() == authenticationKey;
 
-string CheckIn()
-{
-    lastCheckIn = DateTime.Now;
-    return $"application {applicationId} checked in at {lastCheckIn:s}";
-}
+string CheckIn() => $"application {applicationId} checked in at {DateTime.Now:s}";
 
 IResult Reply(bool success, int responseType, string message) =>
     Results.Json(new { d = new { __type = "ApplicationServiceResponse", success, retryRequested = false, responseType, message, exception = (string?)null } });
